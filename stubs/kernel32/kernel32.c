@@ -69,7 +69,7 @@ int64_t WritePrivateProfileString(const uint16_t *pwSection, const uint16_t *pwK
     }
     if ((f = fopen(path, "wb")))
     {
-        int in = 0, found = 0, done = 0;
+        int in = 0, done = 0;
         for (char *line = text, *next; line < text + len; line = next)
         {
             char *eol = memchr(line, '\n', text + len - line), *b = line, *e;
@@ -79,13 +79,12 @@ int64_t WritePrivateProfileString(const uint16_t *pwSection, const uint16_t *pwK
             if (b < e && *b == '[' && close)
             {
                 if (in && !done)
-                    done = fprintf(f, "%s=%s\n", key, value) > 0;
+                    fprintf(f, "%s=%s\n", key, value), done = 1;
                 in = same(b + 1, close, section);
-                found |= in;
             }
             else if (in && !done && eq && same(b, eq, key))
             {
-                done = fprintf(f, "%s=%s", key, value) > 0;
+                fprintf(f, "%s=%s", key, value), done = 1;
                 line = e;
             }
             fwrite(line, 1, next - line, f);
@@ -94,7 +93,8 @@ int64_t WritePrivateProfileString(const uint16_t *pwSection, const uint16_t *pwK
         {
             if (len && text[len - 1] != '\n')
                 fputc('\n', f);
-            if (!found)
+            /* still in the section only when it is the file's last one */
+            if (!in)
                 fprintf(f, "[%s]\n", section);
             fprintf(f, "%s=%s\n", key, value);
         }
