@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Globalization;
 using ClosedXML.Excel;
+using Microsoft.VisualBasic.FileIO;
 
 namespace ExcelExportDLL
 {
@@ -24,7 +25,14 @@ namespace ExcelExportDLL
 
                     for (int intRow = 0; intRow < straLines.Length; intRow++)
                     {
-                        string[] straFields = straLines[intRow].Split(',');
+                        // quoted fields may hold commas and doubled quotes
+                        string[] straFields;
+                        using (TextFieldParser tfpLine = new TextFieldParser(new StringReader(straLines[intRow])))
+                        {
+                            tfpLine.SetDelimiters(",");
+                            tfpLine.TrimWhiteSpace = false;
+                            straFields = tfpLine.ReadFields() ?? new string[0];
+                        }
                         for (int intCol = 0; intCol < straFields.Length; intCol++)
                         {
                             double dblValue;

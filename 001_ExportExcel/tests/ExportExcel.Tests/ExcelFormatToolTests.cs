@@ -19,7 +19,7 @@ namespace ExportExcel.Tests
         public void ProgramWritesCSVAsFormattedWorkbook()
         {
             string strCSV = Path.Combine(vsTempFolder(), "data.csv");
-            File.WriteAllText(strCSV, "Name,Qty,Price,Note\nApple,3,1.25,NaN\nPear,-10,2e3,ripe\n");
+            File.WriteAllText(strCSV, "Name,Qty,Price,Note\nApple,3,1.25,NaN\nPear,-10,2e3,\"ripe, \"\"soft\"\"\"\n");
 
             Assembly.Load("ExportExcel").EntryPoint.Invoke(null, new object[] { new string[] { strCSV } });
 
@@ -37,6 +37,7 @@ namespace ExportExcel.Tests
                 Assert.Equal(-10, wsSheet.Cell(3, 2).GetDouble());
                 Assert.Equal(2000, wsSheet.Cell(3, 3).GetDouble());
                 Assert.Equal("NaN", wsSheet.Cell(2, 4).GetText());
+                Assert.Equal("ripe, \"soft\"", wsSheet.Cell(3, 4).GetText());
                 Assert.Equal(3, wsSheet.LastRowUsed().RowNumber());
                 Assert.Equal(4, wsSheet.LastColumnUsed().ColumnNumber());
             }

@@ -64,6 +64,21 @@ namespace INIProcess.Tests
         }
 
         [Fact]
+        public void LogWithoutMergedINIGivesFalse()
+        {
+            string strLogFile = Path.Combine(strFolder, "app.log");
+            string strOutFile = Path.Combine(strFolder, "out.ini");
+            ushort uin16FileCRC = 0;
+            ushort uin16CalculateCRC = 0;
+            File.WriteAllText(strLogFile, "12:00 started\n");
+
+            Assert.False(INI_Codec.vbGetLogFileCRC(strLogFile, ref uin16FileCRC, ref uin16CalculateCRC));
+            Assert.False(INI_Codec.vbExtractINIFilefromLogFile(strLogFile, strOutFile));
+            Assert.False(INI_Codec.vbExtractINIFilefromLogFile(Path.Combine(strFolder, "missing.log"), strOutFile));
+            Assert.False(File.Exists(strOutFile));
+        }
+
+        [Fact]
         public void IniWriteValueAddsThenReplacesKey()
         {
             string strINIFile = Path.Combine(strFolder, "new.ini");

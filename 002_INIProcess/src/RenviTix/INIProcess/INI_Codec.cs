@@ -149,6 +149,10 @@ namespace RenviTix.INIProcess
             uin16CalculateCRC = 0;
 
             byte[] fb = Encoding.UTF8.GetBytes(strLine);
+            if (fb.Length < 6)
+            {
+                return false;
+            }
             byte[] UTF8Input = new byte[6];
             Array.Copy(fb, fb.Length - 6, UTF8Input, 0, 6);
 
@@ -162,7 +166,7 @@ namespace RenviTix.INIProcess
 
         public static bool vbExtractINIFilefromLogFile(string strLogFileName, string strINIFileName)
         {
-            if ((strLogFileName == null) || (strINIFileName == null))
+            if ((strLogFileName == null) || (strINIFileName == null) || (File.Exists(strLogFileName) == false))
             {
                 return false;
             }
@@ -175,6 +179,10 @@ namespace RenviTix.INIProcess
 
             // remove last 6 bytes
             byte[] fb = Encoding.UTF8.GetBytes(strLine);
+            if (fb.Length < 6)
+            {
+                return false;
+            }
             byte[] UTF = new byte[fb.Length - 6];
             Array.Copy(fb, 0, UTF, 0, UTF.Length);
 
