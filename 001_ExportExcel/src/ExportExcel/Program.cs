@@ -10,7 +10,7 @@ namespace ExportExcel
             {
                 return;
             }
-            ExcelExportDLL.ExcelFormatTool.DllEntryMain(args[0].ToString());
+            ExcelExportDLL.ExcelFormatTool.DllEntryMain(args[0]);
         }
     }
 }
