@@ -20,7 +20,7 @@ namespace RenviTix.INIProcess
         public static bool vbMergeFile(string strLogFile, string strINIFile)
         {
             bool bRet = true;
-            bRet = vbByteArrayToFile(strLogFile, vbEncodeINIFile(strINIFile));
+            bRet = vbByteArrayToFile(strLogFile, vbyaEncodeINIFile(strINIFile));
             if (bRet == false) 
             {
                 return false;
@@ -46,7 +46,7 @@ namespace RenviTix.INIProcess
             return true;
         }
 
-        static byte[] vbEncodeINIFile(string strINIFile)
+        static byte[] vbyaEncodeINIFile(string strINIFile)
         {
             if (!File.Exists(strINIFile))
             {
