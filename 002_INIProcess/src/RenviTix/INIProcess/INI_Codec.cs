@@ -183,16 +183,16 @@ namespace RenviTix.INIProcess
             {
                 return false;
             }
-            byte[] UTF = new byte[fb.Length - 6];
-            Array.Copy(fb, 0, UTF, 0, UTF.Length);
+            byte[] UTF8Input = new byte[fb.Length - 6];
+            Array.Copy(fb, 0, UTF8Input, 0, UTF8Input.Length);
 
             // remove the inserted 0xE0 high bytes
-            byte[] UTF8Input = Encoding.Convert(Encoding.UTF8, Encoding.Unicode, UTF);
+            byte[] ASCIIInput = Encoding.Convert(Encoding.UTF8, Encoding.Unicode, UTF8Input);
 			
-			byte[] UTF8Output = new byte[UTF8Input.Length / 2];
-            for (int intIdx = 0, intLen = UTF8Input.Length; intIdx < intLen; intIdx += 2)
+			byte[] ASCIIOutput = new byte[ASCIIInput.Length / 2];
+            for (int intIdx = 0, intLen = ASCIIInput.Length; intIdx < intLen; intIdx += 2)
             {
-                UTF8Output[intIdx / 2] = UTF8Input[intIdx];
+                ASCIIOutput[intIdx / 2] = ASCIIInput[intIdx];
             }
 
             // save out file
@@ -201,7 +201,7 @@ namespace RenviTix.INIProcess
                 using (FileStream fs = File.Open(strINIFileName, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
                     BinaryWriter bw = new BinaryWriter(fs);
-                    bw.Write(UTF8Output);
+                    bw.Write(ASCIIOutput);
                 }
             }
             catch (Exception e) { return false; }
